@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Timers;
+using JALLATIX.EIVS.CoreService.Utils;
+
+namespace JALLATIX.EIVS.CoreService.Utils
+{
+    /// <summary>
+    /// Holds callbacks keyed by id until a reply accepts them or they expire.
+    /// </summary>
+    public static class AsyncProxy
+    {
+
+        internal class AsyncProxyInfo
+        {
+            public string Id { get; set; }
+
+            public Func<object, bool> DoFunc { get; set; }
+
+            public Action TimeoutAction { get; set; }
+
+            public DateTime ExpireTime { get; set; }
+        }
+
+        private static readonly TimeSpan DefaultTimeout;
+
+        private static readonly Timer Timer;
+
+        static AsyncProxy()
+        {
+            DefaultTimeout = TimeSpan.FromSeconds(5);
+
+            Timer = new Timer();
+            Data = new List<AsyncProxyInfo>();
+            Timer.Elapsed += Timer_Elapsed;
+            // Expiry is checked every 100 ms, so a timeout action can run up to about that much
+            // late.
+            Timer.Interval = 100;
+        }
+
+        static void Timer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            if (Data.Count == 0)
+            {
+                // The timer stops itself when nothing is waiting, and WaitFor starts it again.
+                Timer.Enabled = false;
+                return;
+            }
+
+            var now = DateTime.Now;
+
+            // 需要过滤的元素
+            var filter = Data.Where(p => p.ExpireTime < now).ToList();
+
+            filter.ForEach(info =>
+            {
+                if(info.TimeoutAction!=null)
+                {
+                    try
+                    {
+                        // This runs on a thread-pool thread, not the UI thread. If it throws, the
+                        // exception is logged and the entry is still removed.
+                        info.TimeoutAction();
+                    }
+                    catch (Exception exception)
+                    {
+                        LogService.Error(exception);
+                    }
+                }
+                Data.Remove(info);
+            });
+        }
+
+        internal static List<AsyncProxyInfo> Data;
+
+        /// <summary>
+        /// The default timeout is 5 s. Repeated ids each get their own entry.
+        /// </summary>
+        public static void WaitFor(string id , Func<object, bool> doFunc
+            , Action timoutAction = null
+            , TimeSpan? timeoutSpan = null)
+        {
+            AsyncProxyInfo info = new AsyncProxyInfo()
+                                      {
+                                          Id = id,
+                                          DoFunc = doFunc,
+                                          TimeoutAction = timoutAction,
+                                          ExpireTime = DateTime.Now.Add(timeoutSpan ?? DefaultTimeout)
+                                      };
+
+            Data.Add(info);
+            Timer.Enabled = true;
+        }
+
+        public static void ActiveFor(string id, object context)
+        {
+            // 带验证的元素列表
+            var existsInfo = Data.Where(p => p.Id == id).ToList();
+            existsInfo.ForEach(info =>
+                                   {
+                                       // Every entry with this id gets the context. Returning
+                                       // false keeps the entry waiting for a later reply or a
+                                       // timeout.
+                                       if (info.DoFunc(context))
+                                           Data.Remove(info);
+                                   });
+        }
+    }
+}
