@@ -147,6 +147,7 @@ namespace JALLATIX.EIVS.CoreService.Services
             // A null factory means Activator.CreateInstance is used, which needs a public
             // parameterless constructor on T.
             FactoryMethod = factoryMethod;
+            ReturnToPoolAction = ReturnObjectToPool;
 
             _MaximumPoolSize = maximumPoolSize;
             _MinimumPoolSize = minimumPoolSize;
