@@ -1,5 +1,3 @@
-using SmartMessenger;
-
 namespace JALLATIX.EIVS.CoreService.MVVM
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
-using SmartMessenger;
 
 namespace JALLATIX.EIVS.CoreService.Utils
 {
