@@ -17,7 +17,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         public void Clear()
         {
             // Calls Unsubscribe once for every CommonMessagerEnum value.
-            foreach (var item in System.Enum.GetValues(typeof(CommonMessagerEnum)))
+            foreach (CommonMessagerEnum item in System.Enum.GetValues(typeof(CommonMessagerEnum)))
             {
                 Unsubscribe(item);
             }
