@@ -259,6 +259,16 @@ namespace JALLATIX.EIVS.CoreService.Utils
         }
 
         /// <summary>
+        /// Reads the message type from the node at the manager's msgTypePath and hands on; a
+        /// document without that node does nothing.
+        /// </summary>
+        public void ProcessDocument(XmlDocument document)
+        {
+            var typeNode = document.SelectSingleNode(_msgTypePath);
+            ProcessDocument(document, typeNode != null ? typeNode.InnerText : null);
+        }
+
+        /// <summary>
         /// Calls every handler registered for eventType, in registration order; a null or empty
         /// eventType does nothing.
         /// </summary>
