@@ -130,13 +130,12 @@ namespace JALLATIX.EIVS.CoreService.Extensions
         public static int InsertByStringOrder<T>(this Collection<T> source, Func<T, string> compareField, T addItem, int index = 0, bool asc = true, int length = -1)
             where T : class
         {
-            // Both paths subtract index, so length acts as an end position here. Example: Count 10
-            // and index 3 search 7 items.
+            // Only the default (-1) means "to the end", that is Count - index. Example: Count 10 and
+            // index 3 search 7 items.
             if (length == -1)
             {
-                length = source.Count;
+                length = source.Count - index;
             }
-            length -= index;
 
             return InsertByStringOrder(source, compareField, addItem, index, length, asc);
         }
@@ -399,6 +398,9 @@ namespace JALLATIX.EIVS.CoreService.Extensions
             var result = 0;
 
             var i = list.BinarySearch(item, comparer);
+            // An item not in the list counts 0.
+            if (i < 0)
+                return result;
             var j = i;
             var k = i + 1;
 

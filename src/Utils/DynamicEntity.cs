@@ -15,6 +15,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
         internal Dictionary<string, Func<T, object>> GetFuncs;
         internal Dictionary<string, Action<object, object>> SetFuncs;
 
+        public DynamicEntity(T key, Dictionary<string, Func<T, object>> getFuncs, Dictionary<string, Action<object, object>> setFuncs)
+        {
+            Key = key;
+            GetFuncs = getFuncs;
+            SetFuncs = setFuncs;
+        }
+
         private event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using JALLATIX.EIVS.CoreService.Services;
 
 namespace JALLATIX.EIVS.CoreService.Utils
@@ -50,9 +51,8 @@ namespace JALLATIX.EIVS.CoreService.Utils
         }
 
         /// <summary>
-        /// With reverse set, the given values are added as they are. Otherwise each enum value is
-        /// added once for every listed value whose name differs from it, so with two values listed
-        /// an unlisted member appears twice.
+        /// With reverse set, the given values are added as they are. Otherwise every enum value
+        /// whose name is not listed is added once.
         /// </summary>
         public EnumDataCollection(ObservableCollection<EnumType> enumTypes, bool reverse = false)
         {
@@ -70,12 +70,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
             }
             foreach (EnumType enumType in Enum.GetValues(typeof(EnumType)))
             {
-                foreach (EnumType enumValue in enumTypes)
+                if (enumTypes.All(enumValue => enumType.ToString() != enumValue.ToString()))
                 {
-                    if (enumType.ToString() != enumValue.ToString())
-                    {
-                        base.Add(new EnumAdapter<EnumType>(enumType));
-                    }
+                    base.Add(new EnumAdapter<EnumType>(enumType));
                 }
             }
         }
