@@ -176,7 +176,7 @@ namespace JALLATIX.EIVS.CoreService
             ServiceManager.Instance.LoggingService.Error(message, exception);
         }
 
-        public void ErrorFormatted(string format, params object[] args)
+        public static void ErrorFormatted(string format, params object[] args)
         {
             CheckUIThreadLog();
             ServiceManager.Instance.LoggingService.ErrorFormatted(format, args);

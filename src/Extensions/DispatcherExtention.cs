@@ -18,7 +18,7 @@ namespace JALLATIX.EIVS.CoreService.Extensions
             }
             else
             {
-                dispatcher.Invoke(action, DispatcherPriority.Normal);
+                dispatcher.Invoke(DispatcherPriority.Normal, action);
             }
         }
 
@@ -34,7 +34,7 @@ namespace JALLATIX.EIVS.CoreService.Extensions
             }
             else
             {
-                dispatcher.BeginInvoke(action, DispatcherPriority.Background);
+                dispatcher.BeginInvoke(DispatcherPriority.Background, action);
             }
         }
     }

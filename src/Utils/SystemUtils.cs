@@ -206,13 +206,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
 
         /// <summary>
-        /// Unlike the dispatcher overload, second is passed straight to Interval, which is
-        /// milliseconds, and the action runs on a thread-pool thread.
+        /// Runs the action once after the given number of seconds; unlike the dispatcher overload,
+        /// it runs on a thread-pool thread.
         /// </summary>
         public static void DelayExcute(Action action, double second)
         {
             System.Timers.Timer delayTimer = new System.Timers.Timer();
-            delayTimer.Interval = second;
+            delayTimer.Interval = second * 1000;
             delayTimer.Elapsed += new System.Timers.ElapsedEventHandler(delegate(object s, System.Timers.ElapsedEventArgs e)
             {
                 delayTimer.Stop();
@@ -247,7 +247,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
             {
                 // Queued on the caller's dispatcher, so it runs later on the same thread rather
                 // than in parallel.
-                Dispatcher.CurrentDispatcher.BeginInvoke(task);
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, task);
             }
             else
             {

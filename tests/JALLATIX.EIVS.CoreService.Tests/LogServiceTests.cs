@@ -20,12 +20,14 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Assert.IsType<IVSServiceManager>(ServiceManager.Instance);
             LogService.Info("hello");
             LogService.Error("bad");
-            Assert.Equal(new[] { "hello", "bad" }, Logging.Take());
+            LogService.ErrorFormatted("bad {0}", 2);
+            Assert.Equal(new[] { "hello", "bad", "bad 2" }, Logging.Take());
         }
 
         [Fact]
         public void SetLogLevelSwitchesDebugAndThreshold()
         {
+            LogService.SetLogLevel("INFO");
             var seen = new List<bool>();
             System.Action<bool> handler = seen.Add;
             LogService.LogLevelChanged += handler;
