@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using ICSharpCode.Core.Services;
@@ -73,6 +74,26 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Assert.Equal("###load###START", lines[0]);
             Assert.StartsWith("###load### END :", lines[1]);
             Assert.False(LogService.WatchList.Contains("load"));
+        }
+
+        [Fact]
+        public void DebugEnterLeaveAndStackNameTheCaller()
+        {
+            LogService.SetLogLevel("ALL");
+            var entered = LogService.DebugEnter(1, "a");
+            LogService.DebugLeave(entered.AddSeconds(-2), "done");
+            LogService.DebugStack("here", 1);
+            var lines = Logging.Take();
+            var method = typeof(LogServiceTests).FullName + ".DebugEnterLeaveAndStackNameTheCaller";
+            Assert.Equal("Enter " + method + ",1,a,", lines[0]);
+            Assert.Equal("Leave " + method + ",done", lines[1]);
+            Assert.StartsWith("------" + method + " time over:00:00:0", lines[2]);
+            Assert.Equal("here" + Environment.NewLine + method + Environment.NewLine + "..." + Environment.NewLine, lines[3]);
+
+            LogService.SetLogLevel("INFO");
+            LogService.DebugEnter();
+            LogService.DebugWatch("off");
+            Assert.Empty(Logging.Take());
         }
 
         [Fact]
