@@ -27,11 +27,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 {
                     return;
                 }
-                // While locked, item changes do not recompute the flag, so an outside set is not
-                // overwritten mid-update.
+                // While locked, the items follow the flag and their changes do not recompute it,
+                // so an outside set is not overwritten mid-update.
                 using (Scope.Lock(_outerSetting))
                 {
                     var newIsSelectAll = (value == true);
+                    foreach (var item in this)
+                        item.IsSelected = newIsSelectAll;
                     _isSelectAll = newIsSelectAll;
                     OnPropertyChanged(new PropertyChangedEventArgs("IsSelectAll"));
                 }

@@ -66,10 +66,14 @@ namespace JALLATIX.EIVS.CoreService.Tests
 
             items.IsSelectAll = false;
             Assert.Equal(false, items.IsSelectAll);
-            Assert.True(first.IsSelected);
+            Assert.False(first.IsSelected || second.IsSelected);
+            changes = 0;
+            items.IsSelectAll = true;
+            Assert.True(first.IsSelected && second.IsSelected);
+            Assert.Equal(1, changes);
             items.IsSelectAll = null;
             Assert.Equal(false, items.IsSelectAll);
-            Assert.Equal(5, changes);
+            Assert.False(first.IsSelected || second.IsSelected);
         }
 
         [Fact]
