@@ -34,9 +34,9 @@ namespace JALLATIX.EIVS.CoreService
 		{
 			/// <summary>
 			/// Each list keeps subscription order, which is the tie-break among handlers of equal
-			/// priority.
+			/// priority. The map is also the lock for the lists it holds.
 			/// </summary>
-			private readonly Dictionary<T1, List<IVSWeakAction>> _map = new Dictionary<T1, List<IVSWeakAction>>();
+			internal readonly Dictionary<T1, List<IVSWeakAction>> _map = new Dictionary<T1, List<IVSWeakAction>>();
 
 			/// <summary>
 			/// A null message throws here, while Subscribe has already dropped a null callback
@@ -138,15 +138,18 @@ namespace JALLATIX.EIVS.CoreService
 				{
 					if (msg == null)
 						return null;
-					if (!_map.ContainsKey(msg))
-						return null;
-					var listAction = _map[msg];
-					if (listAction == null || listAction.Count == 0)
+					lock (_map)
 					{
-						_map.Remove(msg);
-						return null;
+						if (!_map.ContainsKey(msg))
+							return null;
+						var listAction = _map[msg];
+						if (listAction == null || listAction.Count == 0)
+						{
+							_map.Remove(msg);
+							return null;
+						}
+						return listAction;
 					}
-					return listAction;
 				}
 			}
 		}
@@ -285,22 +288,33 @@ namespace JALLATIX.EIVS.CoreService
 			if (actions == null)
 			    return;
 
+			// Lower Priority runs first, and the sort is stable, so equal priorities keep
+			// subscription order. The sorted copy is taken once, under the map's lock, so handlers
+			// that subscribe or unsubscribe during this pass, on any thread, do not change it.
+			List<IVSWeakAction> sorted;
+			lock (_messageToActionsMap._map)
+			    sorted = actions.OrderBy(p => p.Priority).ToList();
 			Action docallback = () =>
 			{
-			    // Lower Priority runs first, and the sort is stable, so equal priorities keep
-			    // subscription order. The sorted copy is taken once, so handlers that subscribe or
-			    // unsubscribe during this pass do not change it.
-			    actions.OrderBy(p => p.Priority).ToList().ForEach(action =>
+			    sorted.ForEach(action =>
 			    {
 			        var callback = action.CreateAction();
-			        if (IsMatchParam(callback, args))
-			            callback.DynamicInvoke(args);
+			        try
+			        {
+			            if (IsMatchParam(callback, args))
+			                callback.DynamicInvoke(args);
+			        }
+			        catch (Exception ex) when (isAsyn)
+			        {
+			            LogService.Error(ex);
+			        }
 			    });
 			};
 			if (isAsyn)
 			{
 				// The batch runs on a thread-pool thread and this returns at once; handlers within
-				// the batch still run one after another.
+				// the batch still run one after another, and one that throws is logged without
+				// stopping the rest.
 				docallback.BeginInvoke(null, null);
 			}
 			else
@@ -408,11 +422,19 @@ namespace JALLATIX.EIVS.CoreService
 				{
 					IVSWeakAction action = actions[0];
 					Delegate callback = action.CreateAction();
-					if (IsMatchParam(callback, args))
-						callback.DynamicInvoke(args);
-					// Removal comes after the call, so a handler that throws stays subscribed and
-					// ends the loop.
-					actions.RemoveAt(0);
+					try
+					{
+						if (IsMatchParam(callback, args))
+							callback.DynamicInvoke(args);
+					}
+					catch (Exception ex) when (isAsyn)
+					{
+						LogService.Error(ex);
+					}
+					// Removal comes after the call, so in a synchronous pass a handler that throws
+					// stays subscribed and ends the loop; asynchronously it is logged and removed.
+					lock (_messageToActionsMap._map)
+						actions.RemoveAt(0);
 				}
 			};
 			if (isAsyn)

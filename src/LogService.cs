@@ -242,7 +242,7 @@ namespace JALLATIX.EIVS.CoreService
                         sb.Append(".").Append(mi.Name);
                         sb.AppendLine();
                     }
-                    if (frames.Length > stackLevel)
+                    if (frames.Length > stackLevel + 1)
                     {
                         sb.AppendLine("...");
                     }
@@ -393,9 +393,10 @@ namespace JALLATIX.EIVS.CoreService
                 if (_isDebugEnabled == value)
                     return;
                 _isDebugEnabled = value;
-                if (logLevelChanged != null)
+                var handler = logLevelChanged;
+                if (handler != null)
                 {
-                    logLevelChanged(value);
+                    handler(value);
                 }
             }
         }
@@ -408,7 +409,8 @@ namespace JALLATIX.EIVS.CoreService
                 {
                     // Taking a stack trace of another thread needs that thread suspended. It must
                     // not be the current thread, which would stop here and never resume. Resume is
-                    // called on both paths so the thread is not left suspended.
+                    // called on both paths so the thread is not left suspended, but only on a
+                    // thread that was suspended: one that is not running cannot be resumed.
                     thread.Suspend();
                     var trace = new StackTrace(thread, p);
                     var frames = trace.GetFrames();
@@ -429,7 +431,8 @@ namespace JALLATIX.EIVS.CoreService
                 catch (Exception ex)
                 {
                     Debug(ex.Message);
-                    thread.Resume();
+                    if ((thread.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
+                        thread.Resume();
                 }
             }
         }

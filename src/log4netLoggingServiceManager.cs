@@ -16,9 +16,9 @@ namespace JALLATIX.EIVS.CoreService
             try
             {
                 ILoggerRepository loggerRepository = LogManager.GetRepository();
-                // Level names are looked up in upper case, so "debug" matches "DEBUG". A null name
-                // is logged here rather than thrown.
-                loggerRepository.Threshold = loggerRepository.LevelMap[level.ToUpper()];
+                // Level names are looked up in upper case, so "debug" matches "DEBUG". A null or
+                // unknown name is logged here rather than thrown, and the threshold stays.
+                loggerRepository.Threshold = loggerRepository.LevelMap[level.ToUpper()] ?? throw new ArgumentException("Unknown log level: " + level);
             }
             catch (Exception ex)
             {

@@ -249,10 +249,13 @@ namespace JALLATIX.EIVS.CoreService.Services
         }
 
         /// <summary>
-        /// Destroys only objects still queued; objects handed out are left alone.
+        /// Destroys only objects still queued; objects handed out are left alone. A pool whose
+        /// constructor threw has no queue, and nothing to destroy.
         /// </summary>
         ~ObjectPool()
         {
+            if (PooledObjects == null)
+                return;
             foreach (T pooledObject in PooledObjects)
             {
                 DestroyPooledObject(pooledObject);

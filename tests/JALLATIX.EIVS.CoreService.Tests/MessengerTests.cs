@@ -66,9 +66,11 @@ namespace JALLATIX.EIVS.CoreService.Tests
         [Fact]
         public void NotifyAllAsynReturnsBeforeTheHandlerRuns()
         {
+            Logging.Take();
             var messenger = new TypeMessenger();
             var gate = new ManualResetEventSlim();
             var ran = new ManualResetEventSlim();
+            messenger.Subscribe<Order>(new Action<Order>(o => { throw new InvalidOperationException("handler failed"); }), -1);
             messenger.Subscribe<Order>(new Action<Order>(o => { gate.Wait(5000); ran.Set(); }));
 
             messenger.NotifyAllAsyn(new Order());
@@ -76,6 +78,25 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Assert.False(ran.IsSet);
             gate.Set();
             Assert.True(ran.Wait(5000));
+            Assert.Contains(Logging.Take(), line => line.Contains("handler failed"));
+        }
+
+        [Fact]
+        public void NotifyAllWhileAnotherThreadSubscribes()
+        {
+            var messenger = new IVSGeneralMessenger();
+            Action handler = () => { };
+            var other = new Thread(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                {
+                    messenger.Subscribe("k", handler);
+                    messenger.Unsubscribe("k");
+                }
+            });
+            other.Start();
+            while (other.IsAlive)
+                messenger.NotifyAll("k");
         }
 
         [Fact]
@@ -99,6 +120,12 @@ namespace JALLATIX.EIVS.CoreService.Tests
             messenger.NotifyAll("k");
             messenger.NotifyAll("k");
             Assert.Equal(11, count);
+
+            var ran = new ManualResetEventSlim();
+            messenger.Subscribe("a", new Action(() => { throw new InvalidOperationException(); }));
+            messenger.Subscribe("a", new Action(ran.Set));
+            messenger.NotifyAllAsyn("a");
+            Assert.True(ran.Wait(5000));
         }
 
         class Publisher : IVSPublisherAdapter { }
