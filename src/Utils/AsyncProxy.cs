@@ -41,17 +41,23 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
         static void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (Data.Count == 0)
+            // Data is read and changed only under its own lock, since the timer runs on a
+            // thread-pool thread while callers add and accept on theirs; callbacks run outside it.
+            List<AsyncProxyInfo> filter;
+            lock (Data)
             {
-                // The timer stops itself when nothing is waiting, and WaitFor starts it again.
-                Timer.Enabled = false;
-                return;
+                if (Data.Count == 0)
+                {
+                    // The timer stops itself when nothing is waiting, and WaitFor starts it again.
+                    Timer.Enabled = false;
+                    return;
+                }
+
+                var now = DateTime.Now;
+
+                // 需要过滤的元素
+                filter = Data.Where(p => p.ExpireTime < now).ToList();
             }
-
-            var now = DateTime.Now;
-
-            // 需要过滤的元素
-            var filter = Data.Where(p => p.ExpireTime < now).ToList();
 
             filter.ForEach(info =>
             {
@@ -68,7 +74,8 @@ namespace JALLATIX.EIVS.CoreService.Utils
                         LogService.Error(exception);
                     }
                 }
-                Data.Remove(info);
+                lock (Data)
+                    Data.Remove(info);
             });
         }
 
@@ -89,21 +96,27 @@ namespace JALLATIX.EIVS.CoreService.Utils
                                           ExpireTime = DateTime.Now.Add(timeoutSpan ?? DefaultTimeout)
                                       };
 
-            Data.Add(info);
-            Timer.Enabled = true;
+            lock (Data)
+            {
+                Data.Add(info);
+                Timer.Enabled = true;
+            }
         }
 
         public static void ActiveFor(string id, object context)
         {
             // 带验证的元素列表
-            var existsInfo = Data.Where(p => p.Id == id).ToList();
+            List<AsyncProxyInfo> existsInfo;
+            lock (Data)
+                existsInfo = Data.Where(p => p.Id == id).ToList();
             existsInfo.ForEach(info =>
                                    {
                                        // Every entry with this id gets the context. Returning
                                        // false keeps the entry waiting for a later reply or a
                                        // timeout.
                                        if (info.DoFunc(context))
-                                           Data.Remove(info);
+                                           lock (Data)
+                                               Data.Remove(info);
                                    });
         }
     }

@@ -88,11 +88,11 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 throw new NotSupportedException("Can not support type: " + typeof(EnumType).FullName);
             }
             this.Clear();
-            // An empty list with reverse set shows every value; without reverse it leaves the
+            // An empty list without reverse shows every value; with reverse it leaves the
             // collection empty.
             if (enumTypes.Count == 0)
             {
-                if (reverse)
+                if (!reverse)
                 {
                     foreach (EnumType enumType in Enum.GetValues(typeof(EnumType)))
                     {

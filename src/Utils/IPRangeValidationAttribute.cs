@@ -61,7 +61,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
           
             IPAddress address;
 
-            if (pValue == null || !IPAddress.TryParse(pValue.ToString(), out address))
+            // An IPv6 address parses too, but has no dotted form to compare, so it is invalid.
+            if (pValue == null || !IPAddress.TryParse(pValue.ToString(), out address) ||
+                address.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
             {
                 pIsValid = false;
                 return;

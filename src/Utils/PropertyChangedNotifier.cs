@@ -48,10 +48,10 @@ namespace JALLATIX.EIVS.CoreService.Utils
     /// </summary>
     protected virtual void RegisterPropertyDependency(Action action, params Expression<Func<object>>[] propertyExpressions)
     {
-      // Expressions over value-type properties are boxed into Convert nodes, not MemberExpression,
-      // and are dropped here.
+      // Expressions over value-type properties are boxed into Convert nodes, whose operand is the
+      // MemberExpression.
       var list = propertyExpressions
-        .Select(p => new { p, me = p.Body as MemberExpression })
+        .Select(p => new { p, me = (p.Body is UnaryExpression ? ((UnaryExpression)p.Body).Operand : p.Body) as MemberExpression })
         .Where(e => e.me != null)
         .Select(e => e.me.Member.Name)
         .ToList();

@@ -11,49 +11,49 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 中文字符
         /// </summary>
-        public const string MATCH_CHINESE_CHARACTER_STRING = @"[u4e00-u9fa5]";
+        public const string MATCH_CHINESE_CHARACTER_STRING = @"[\u4e00-\u9fa5]";
         #endregion
 
         #region 双字节
         /// <summary>
         /// 双字节
         /// </summary>
-        public const string MATCH_TWO_BYTE_CHARACTER_STRING = @"[^x00-xff]";
+        public const string MATCH_TWO_BYTE_CHARACTER_STRING = @"[^\x00-\xff]";
         #endregion
 
         #region 空白行
         /// <summary>
         /// 空白行
         /// </summary>
-        public const string MATCH_BLANK_LINE = @"ns*r";
+        public const string MATCH_BLANK_LINE = @"\n\s*\r";
         #endregion
 
         #region Html标记
         /// <summary>
         /// Html标记
         /// </summary>
-        public const string MATCH_HTML_FORMAT = @"<(S*?)[^>]*>.*?|<.*? />";
+        public const string MATCH_HTML_FORMAT = @"<(\S*?)[^>]*>.*?|<.*? />";
         #endregion
 
         #region 首尾空格
         /// <summary>
         /// 首尾空格
         /// </summary>
-        public const string MATCH_STRING_WITH_SPACE_IN_HEAD_AND_TAIL = @"^s*|s*$";
+        public const string MATCH_STRING_WITH_SPACE_IN_HEAD_AND_TAIL = @"^\s*|\s*$";
         #endregion
 
         #region Email地址
         /// <summary>
         /// Email地址
         /// </summary>
-        public const string MATCH_EMAIL_ADDRESS = @"w+([-+.]w+)*@w+([-.]w+)*.w+([-.]w+)*";
+        public const string MATCH_EMAIL_ADDRESS = @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
         #endregion
 
         #region 网络地址URL
         /// <summary>
         /// 网络地址URL
         /// </summary>
-        public const string MATCH_URL_FORMAT = @"[a-zA-z]+://[^s]*";
+        public const string MATCH_URL_FORMAT = @"[a-zA-z]+://[^\s]*";
         #endregion
 
         #region 帐号是否合法(字母开头，允许5-16字节，允许字母数字下划线)
@@ -67,7 +67,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 国内电话号码
         /// </summary>
-        public const string MATCH_CHINA_PHONE_NO = @"d{3}-d{8}|d{4}-d{7}";
+        public const string MATCH_CHINA_PHONE_NO = @"\d{3}-\d{8}|\d{4}-\d{7}";
         #endregion
 
         #region 腾讯QQ号
@@ -81,72 +81,72 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 中国邮政编码
         /// </summary>
-        public const string MATCH_CHINA_POST_NO = @"[1-9]d{5}(?!d)";
+        public const string MATCH_CHINA_POST_NO = @"[1-9]\d{5}(?!\d)";
         #endregion
 
         #region 身份证
         /// <summary>
         /// 身份证
         /// </summary>
-        public const string MATCH_IDENTITY_CARD_NO = @"d{15}|d{18}";
+        public const string MATCH_IDENTITY_CARD_NO = @"\d{15}|\d{18}";
         #endregion
 
         #region IP地址
         /// <summary>
         /// IP地址
         /// </summary>
-        public const string MATCH_IP_ADDRESS = @"d+.d+.d+.d+";
+        public const string MATCH_IP_ADDRESS = @"\d+\.\d+\.\d+\.\d+";
         #endregion
 
         /// <summary>
         /// 匹配正整数，不包括0
         /// </summary>
-        public const string MATCH_UINIT_EXCEPT_ZERO = "^[1-9]d*$";
+        public const string MATCH_UINIT_EXCEPT_ZERO = @"^[1-9]\d*$";
 
         /// <summary>
         /// 匹配负整数，不包括0
         /// </summary>
-        public const string MATCH_NEGATIVE_NO = @"^-[1-9]d*$";
+        public const string MATCH_NEGATIVE_NO = @"^-[1-9]\d*$";
 
         /// <summary>
         /// 匹配整数
         /// </summary>
-        public const string MATCH_INT = @"^-?[1-9]d*$";
+        public const string MATCH_INT = @"^(?:-?[1-9]\d*|0)$";
 
         /// <summary>
         /// 匹配非负整数（正整数 + 0）
         /// </summary>
-        public const string MATCH_UNINT = @"^[1-9]d*|0$";
+        public const string MATCH_UNINT = @"^(?:[1-9]\d*|0)$";
 
         /// <summary>
         /// 匹配非正整数（负整数 + 0）
         /// </summary>
-        public const string MATCH_NEGATIVE_NO_INCLUDE_ZERO = @"^-[1-9]d*|0$";
+        public const string MATCH_NEGATIVE_NO_INCLUDE_ZERO = @"^(?:-[1-9]\d*|0)$";
 
         /// <summary>
         /// 匹配正浮点数
         /// </summary>
-        public const string MATCH_POSITIVE_FLOAT_NO = @"^[1-9]d*.d*|0.d*[1-9]d*$";
+        public const string MATCH_POSITIVE_FLOAT_NO = @"^(?:[1-9]\d*\.\d*|0\.\d*[1-9]\d*)$";
 
         /// <summary>
         /// 匹配负浮点数
         /// </summary>
-        public const string MATCH_NEGATIVE_FLOAT_NO = @"^-([1-9]d*.d*|0.d*[1-9]d*)$";
+        public const string MATCH_NEGATIVE_FLOAT_NO = @"^-([1-9]\d*\.\d*|0\.\d*[1-9]\d*)$";
 
         /// <summary>
         /// 匹配浮点数
         /// </summary>
-        public const string MATCH_FLOAT_NO = @"^-?([1-9]d*.d*|0.d*[1-9]d*|0?.0+|0)$";
+        public const string MATCH_FLOAT_NO = @"^-?([1-9]\d*\.\d*|0\.\d*[1-9]\d*|0?\.0+|0)$";
 
         /// <summary>
         /// 匹配非负浮点数（正浮点数 + 0）
         /// </summary>
-        public const string MATCH_POSITIVE_FLOAT_NO_INCLUDE_ZERO = @"^[1-9]d*.d*|0.d*[1-9]d*|0?.0+|0$";
+        public const string MATCH_POSITIVE_FLOAT_NO_INCLUDE_ZERO = @"^(?:[1-9]\d*\.\d*|0\.\d*[1-9]\d*|0?\.0+|0)$";
 
         /// <summary>
         ///  匹配非正浮点数（负浮点数 + 0）
         /// </summary>
-        public const string MATCH_NEGATIVE_FLOAT_NO_INCLUDE_ZERO = @"^(-([1-9]d*.d*|0.d*[1-9]d*))|0?.0+|0$";
+        public const string MATCH_NEGATIVE_FLOAT_NO_INCLUDE_ZERO = @"^(?:-([1-9]\d*\.\d*|0\.\d*[1-9]\d*)|0?\.0+|0)$";
 
         /// <summary>
         /// 匹配英文字母
@@ -171,7 +171,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 匹配英文字符、数字和下划线
         /// </summary>
-        public const string MATCH_ENGLISH_NO_AND_UNDERLINE_STRING = @"^w+$";
+        public const string MATCH_ENGLISH_NO_AND_UNDERLINE_STRING = @"^\w+$";
 
         /// <summary>
         /// 匹配路径(如果是路径，则不含/*?"<>|)，长度有限（1-200）
@@ -186,17 +186,17 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 匹配数字字符串的长度是n
         /// </summary>
-        public const string MATCH_N_LENGTH_STRING = @"^d{n}$";
+        public const string MATCH_N_LENGTH_STRING = @"^\d{n}$";
 
         /// <summary>
         /// 匹配长度大于等于n的数字字符串
         /// </summary>
-        public const string MATCH_N_LENGTH_LONGER_STRING = @"^d{n,}$";
+        public const string MATCH_N_LENGTH_LONGER_STRING = @"^\d{n,}$";
 
         /// <summary>
         /// 匹配长度为m~n的数字字符串
         /// </summary>
-        public const string MATCH_M_TO_N_LENGTH_STRING = @"^d{m,n}$";
+        public const string MATCH_M_TO_N_LENGTH_STRING = @"^\d{m,n}$";
 
         /// <summary>
         /// 匹配零或非零开头的数字字符串
@@ -206,12 +206,12 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 匹配正数，正数两位小数
         /// </summary>
-        public const string MATCH_POSITIVE_NO_WITH_TWO_DECIMAL_NO = @"^[0-9]+(.[0-9]{2})?$";
+        public const string MATCH_POSITIVE_NO_WITH_TWO_DECIMAL_NO = @"^[0-9]+(\.[0-9]{2})?$";
 
         /// <summary>
         /// 匹配正数，正数最多三位小数
         /// </summary>
-        public const string MATCH_POSITIVE_NO_WITH_MOST_THREE_DECIMAL_NO = @"^[0-9]+(.[0-9]{1,3})?$";
+        public const string MATCH_POSITIVE_NO_WITH_MOST_THREE_DECIMAL_NO = @"^[0-9]+(\.[0-9]{1,3})?$";
 
         /// <summary>
         /// 匹配长度为3的字符串
@@ -221,12 +221,12 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 匹配英文字母开头的只能包含字母、数字和下划线的字符串
         /// </summary>
-        public const string MATCH_PASSWORD_LEGAL = @"^[a-zA-Z]w{5,17}$";
+        public const string MATCH_PASSWORD_LEGAL = @"^[a-zA-Z]\w{5,17}$";
 
         /// <summary>
         /// 判断是不是不是%&'',;=?$" 等字符
         /// </summary>
-        public const string MATCH_STRING_WITH_SPECIAL_CHAR = @"[^%&'',;=?$x22]+";
+        public const string MATCH_STRING_WITH_SPECIAL_CHAR = @"[^%&'',;=?$\x22]+";
 
         /// <summary>
         /// 月份
@@ -246,11 +246,11 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 通用的（普通用户）密码的安全验证
         /// </summary>
-        public const string VALIDATE_COMMON_USER_PASSWORD = "^[.]{1,16}$";
+        public const string VALIDATE_COMMON_USER_PASSWORD = "^.{1,16}$";
 
         public const string VALIDATE_WINDOWS_REGION_ACCOUNT = @"^[0-9a-zA-Z][0-9a-zA-Z-\.]{0,62}[0-9a-zA-Z][\\][0-9a-zA-Z_-]{1,20}$";
 
-        public const string VALIDATE_WINDOWS_REGION_PASSWORD = "^[.]{0,16}$";
+        public const string VALIDATE_WINDOWS_REGION_PASSWORD = "^.{0,16}$";
 
         /// <summary>
         /// 通用的IP地址验证(支持 0.0.0.0 外网和 127.0.0.1)
@@ -260,7 +260,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// <summary>
         /// 通用的端口验证
         /// </summary>
-        public const string VALIDATE_PORT_LEGAL = "^[0-9]{1,5}$";
+        public const string VALIDATE_PORT_LEGAL = "^([0-9]{1,4}|[0-5][0-9]{4}|6[0-4][0-9]{3}|65[0-4][0-9]{2}|655[0-2][0-9]|6553[0-5])$";
 
         /// <summary>
         /// 报警URL
@@ -446,9 +446,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
         /// <summary>
         /// Accepts 3600, two-digit values from 30 to 99, three-digit values from 100 to 999, and
-        /// four-digit values whose second digit is 0 to 5.
+        /// four-digit values from 1000 to 3599.
         /// </summary>
-        public const string VALIDATE_RANGE_30_3600 = @"^(?:3600|[1-3][0-5]\d{2}|[1-9]\d{2}|[3-9]\d)$";
+        public const string VALIDATE_RANGE_30_3600 = @"^(?:3600|[12]\d{3}|3[0-5]\d{2}|[1-9]\d{2}|[3-9]\d)$";
 
         /// <summary>
         /// 去除通用特殊字符 [ '|\|;|"|)|<|>|$|%|@|:|/|?|*|\| ] 的验证

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,12 @@ namespace JALLATIX.EIVS.CoreService.Utils
     /// </summary>
     public static class Serializer
     {
+        /// <summary>
+        /// A serializer built with extra types makes a new assembly each time that is never freed,
+        /// so each pair of declared and runtime type is built once.
+        /// </summary>
+        private static readonly ConcurrentDictionary<Tuple<Type, Type>, XmlSerializer> ExtraTypeSerializers = new ConcurrentDictionary<Tuple<Type, Type>, XmlSerializer>();
+
         /// <summary>
         /// Serializes against the declared type T. If that throws, it tries once more with the
         /// runtime type of t registered as an extra type, so that a derived instance can be written
@@ -47,7 +54,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 LogService.Info("catch an exception when SerializeToXml" + e);
                 // If t is null this call throws inside the catch block, so the caller gets that
                 // exception instead of a retry.
-                var xserializer = new XmlSerializer(typeof(T), new Type[] { t.GetType() });
+                var xserializer = ExtraTypeSerializers.GetOrAdd(Tuple.Create(typeof(T), t.GetType()), k => new XmlSerializer(k.Item1, new Type[] { k.Item2 }));
                 using (var sw = new StringWriterWithEncoding(Encoding.UTF8))
                 {
                     using (XmlWriter writer = new XmlTextWriter(sw))
@@ -85,7 +92,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
             catch (Exception e)
             {
                 LogService.Info("catch an exception when SerializeToXml" + e);
-                var xserializer = new XmlSerializer(t.GetType(), new Type[] { t.GetType() });
+                var xserializer = ExtraTypeSerializers.GetOrAdd(Tuple.Create(t.GetType(), t.GetType()), k => new XmlSerializer(k.Item1, new Type[] { k.Item2 }));
                 using (var sw = new StringWriterWithEncoding(Encoding.UTF8))
                 {
                     using (XmlWriter writer = new XmlTextWriter(sw))
@@ -233,13 +240,14 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 {
                     if (i == lineInfo.LineNumber)
                     {
-                        // sb holds every earlier line, each followed by Environment.NewLine. With
-                        // earlier lines of 10 and 20 characters and a two-character newline,
+                        // sb holds every earlier line, each followed by its line break as xml has
+                        // it. With earlier lines of 10 and 20 characters and "\r\n" breaks,
                         // sb.Length is 34; error column 5 then gives position 39.
                         position = sb.Length + lineInfo.LinePosition;
                         break;
                     }
-                    sb.AppendLine(line);
+                    sb.Append(line);
+                    sb.Append(xml, sb.Length, Math.Min(xml.Length - sb.Length, string.CompareOrdinal(xml, sb.Length, "\r\n", 0, 2) == 0 ? 2 : 1));
                     line = reader.ReadLine();
                     i++;
                 }
@@ -254,11 +262,16 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 // next '<', which covers the text content that holds the bad character.
                 var leftCdataMarkPosition = xml.LastIndexOf('>', position) + 1;
                 var rightCdataMarkPosition = xml.IndexOf('<', position);
+                // Text already wrapped still holds the character, which CDATA cannot make legal.
+                if (string.CompareOrdinal(xml, leftCdataMarkPosition, "<![CDATA[", 0, 9) == 0)
+                {
+                    throw new Exception("TrySafeDeserialize error.");
+                }
                 var safeXml = xml.Substring(0, leftCdataMarkPosition) + "<![CDATA[" +
                               xml.Substring(leftCdataMarkPosition, rightCdataMarkPosition - leftCdataMarkPosition) +
                               "]]>" + xml.Substring(rightCdataMarkPosition);
                 // The rewritten XML goes back through DeserializeToEntity. Another invalid
-                // character would start a further retry on the new text.
+                // character in other text would start a further retry on the new text.
                 return DeserializeToEntity<T>(safeXml);
             }
         }

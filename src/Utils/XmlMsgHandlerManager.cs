@@ -153,10 +153,10 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 }
                 if (IsIEnumerableGenericType(type))
                 {
-                    // Uses the first generic argument as the element type, so this assumes the
-                    // parameter type is IEnumerable<T> or a type whose first argument is the
-                    // element.
-                    var objType = type.GetGenericArguments()[0];
+                    // Uses the array's element type, or else the first generic argument, so this
+                    // assumes the parameter type is an array, IEnumerable<T> or a type whose first
+                    // argument is the element.
+                    var objType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                     var listType = typeof(List<>).MakeGenericType(objType);
                     var str = (IList) Activator.CreateInstance(listType);
                     // Every child node is deserialized as one element; a child that fails to
@@ -176,8 +176,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
                             }
                         }
                     }
-                    // Always a List<T>, so the parameter type must accept a List<T>.
-                    return str;
+                    // A List<T>, or its array for an array parameter, so any other parameter type
+                    // must accept a List<T>.
+                    return type.IsArray ? listType.GetMethod("ToArray").Invoke(str, null) : str;
                 }
                 else
                 {
@@ -188,9 +189,10 @@ namespace JALLATIX.EIVS.CoreService.Utils
                         {
                             return xmlSerializer.Deserialize(reader);
                         }
-                        catch
+                        catch (Exception ex)
                         {
-                            // Deserialization failure passes null to the handler.
+                            // Deserialization failure is logged and passes null to the handler.
+                            LogService.Error(ex);
                             return null;
                         }
                     }

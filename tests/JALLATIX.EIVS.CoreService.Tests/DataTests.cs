@@ -43,9 +43,9 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Assert.Equal("AC", Names(collection));
             collection.Filter(new ObservableCollection<Abc> { Abc.B }, true);
             Assert.Equal("B", Names(collection));
-            collection.Filter(new ObservableCollection<Abc>(), true);
-            Assert.Equal("ABC", Names(collection));
             collection.Filter(new ObservableCollection<Abc>());
+            Assert.Equal("ABC", Names(collection));
+            collection.Filter(new ObservableCollection<Abc>(), true);
             Assert.Empty(collection);
         }
 
@@ -139,11 +139,11 @@ namespace JALLATIX.EIVS.CoreService.Tests
             model.NotifyPropertyChanged(() => model.Name + "x");
             model.Raise("Count");
             Assert.Equal(new[] { "Name", "Count" }, names);
-            Assert.Equal(1, model.Runs);
+            Assert.Equal(2, model.Runs);
 
             model.PropertyChanged += (s, e) => { throw new InvalidOperationException(); };
             model.Raise("Name");
-            Assert.Equal(2, model.Runs);
+            Assert.Equal(3, model.Runs);
             Assert.Contains(Logging.Take(), line => line.StartsWith("System.InvalidOperationException"));
         }
     }

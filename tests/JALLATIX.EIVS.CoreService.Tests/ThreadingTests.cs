@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -116,6 +117,19 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Thread.Sleep(200);
             AsyncProxy.ActiveFor("keep", 5);
             Assert.Equal(3, calls.Count);
+
+            var timeouts = 0;
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() =>
+            {
+                for (int i = 0; i < 2000; i++)
+                    AsyncProxy.WaitFor("many", c => false, () => Interlocked.Increment(ref timeouts), TimeSpan.Zero);
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            var watch = Stopwatch.StartNew();
+            while (timeouts < 8000 && watch.ElapsedMilliseconds < 10000)
+                Thread.Sleep(50);
+            Assert.Equal(8000, timeouts);
         }
 
         [Fact]

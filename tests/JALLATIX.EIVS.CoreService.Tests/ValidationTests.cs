@@ -1,3 +1,4 @@
+using System;
 using JALLATIX.EIVS.CoreService.Utils;
 using Xunit;
 
@@ -50,6 +51,7 @@ namespace JALLATIX.EIVS.CoreService.Tests
             Assert.False(Valid(range, "10.0.2.21"));
             Assert.False(Valid(range, "10.0.1.9"));
             Assert.False(Valid(range, "not an address"));
+            Assert.False(Valid(range, "::1"));
             Assert.False(Valid(range, null));
             Assert.True(Valid(new IPRangeValidationAttribute("10.0.1.10", "10.0.2.20", true), ""));
         }
@@ -89,6 +91,33 @@ namespace JALLATIX.EIVS.CoreService.Tests
             chinese.StatisticChineseChar = true;
             Assert.False(Valid(chinese, "中文"));
             Assert.True(Valid(chinese, "中a"));
+        }
+
+        [Fact]
+        public void RegexUtilsPatternsMatchWhatTheyName()
+        {
+            var cases = new[]
+            {
+                Tuple.Create(RegexUtils.MATCH_CHINESE_CHARACTER_STRING, "中", true),
+                Tuple.Create(RegexUtils.MATCH_CHINESE_CHARACTER_STRING, "a", false),
+                Tuple.Create(RegexUtils.MATCH_EMAIL_ADDRESS, "ann.lee@mail.example.com", true),
+                Tuple.Create(RegexUtils.MATCH_IP_ADDRESS, "192.168.1.20", true),
+                Tuple.Create(RegexUtils.MATCH_UINIT_EXCEPT_ZERO, "42", true),
+                Tuple.Create(RegexUtils.MATCH_UINIT_EXCEPT_ZERO, "4d", false),
+                Tuple.Create(RegexUtils.MATCH_INT, "-42", true),
+                Tuple.Create(RegexUtils.MATCH_INT, "0", true),
+                Tuple.Create(RegexUtils.MATCH_UNINT, "a0", false),
+                Tuple.Create(RegexUtils.MATCH_NEGATIVE_NO_INCLUDE_ZERO, "a0", false),
+                Tuple.Create(RegexUtils.MATCH_POSITIVE_FLOAT_NO, "0.25", true),
+                Tuple.Create(RegexUtils.MATCH_POSITIVE_FLOAT_NO, "a0x1", false),
+                Tuple.Create(RegexUtils.MATCH_ENGLISH_NO_AND_UNDERLINE_STRING, "user_1", true),
+                Tuple.Create(RegexUtils.MATCH_PASSWORD_LEGAL, "abc123", true),
+                Tuple.Create(RegexUtils.VALIDATE_COMMON_USER_PASSWORD, "secret 1", true),
+                Tuple.Create(RegexUtils.VALIDATE_WINDOWS_REGION_PASSWORD, "Secret1", true),
+                Tuple.Create(RegexUtils.VALIDATE_RANGE_30_3600, "1600", true),
+            };
+            foreach (var c in cases)
+                Assert.True(c.Item3 == Valid(new RegexpValidationAttribute(c.Item1, "DESC"), c.Item2), c.Item1 + " on " + c.Item2);
         }
     }
 }

@@ -74,6 +74,17 @@ namespace JALLATIX.EIVS.CoreService.Tests
             }
         }
 
+        public class ArrayHandler
+        {
+            public Item[] Items;
+
+            [XmlMsgHandler("A", "items:/MESSAGE/BODY/ITEMS")]
+            public void OnA(Item[] items)
+            {
+                Items = items;
+            }
+        }
+
         public class ThrowingHandler
         {
             [XmlMsgHandler("B", "")]
@@ -97,13 +108,16 @@ namespace JALLATIX.EIVS.CoreService.Tests
             var manager = new XmlMsgHandlerManager();
             var thrower = new ThrowingHandler();
             var handler = new Handler();
+            var arrays = new ArrayHandler();
             manager.AddHandler(thrower);
             manager.AddHandler(handler);
+            manager.AddHandler(arrays);
 
             manager.ProcessDocument(Message("B"));
             manager.ProcessDocument(Message("A"));
             manager.ProcessDocument(Message("C"));
             Assert.Equal(new[] { "7 bob 1+2 none", "7 bob 1+2 none" }, handler.Calls);
+            Assert.Equal(new[] { 1, 2 }, arrays.Items.Select(i => i.Id));
 
             manager.RemoveHandler(handler);
             manager.ProcessDocument(Message("A"));
