@@ -48,6 +48,14 @@ namespace JALLATIX.EIVS.CoreService.Utils
             item.PropertyChanged += ItemPropertyChanged;
         }
 
+        protected override void SetItem(Int32 index, T item)
+        {
+            base.SetItem(index, item);
+            // A replacing item is followed as an inserted one is.
+            item.PropertyChanged -= ItemPropertyChanged;
+            item.PropertyChanged += ItemPropertyChanged;
+        }
+
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
             base.OnCollectionChanged(e);

@@ -74,6 +74,11 @@ namespace JALLATIX.EIVS.CoreService.Tests
             items.IsSelectAll = null;
             Assert.Equal(false, items.IsSelectAll);
             Assert.False(first.IsSelected || second.IsSelected);
+
+            var third = new SelectableInfo();
+            items[0] = third;
+            third.IsSelected = true;
+            Assert.Null(items.IsSelectAll);
         }
 
         [Fact]
