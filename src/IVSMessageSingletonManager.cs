@@ -22,7 +22,7 @@ namespace JALLATIX.EIVS.CoreService
             {
                 if (!cache.ContainsKey(type))
                 {
-                    T instance = (T)Activator.CreateInstance(type, args); ;
+                    T instance = (T)Activator.CreateInstance(type, args);
                     cache.Add(type, instance);
                 }
                 return (T)cache[type];

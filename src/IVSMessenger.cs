@@ -122,8 +122,7 @@ namespace JALLATIX.EIVS.CoreService
 			{
 				lock (_map)
 				{
-				    var listArray = _map.Values;
-				    foreach (var l in listArray)
+				    foreach (var l in _map.Values)
 				        l.RemoveAll(wa => target == wa._targetRef);
 				}
 			}
@@ -167,7 +166,6 @@ namespace JALLATIX.EIVS.CoreService
 			internal Type _delegateType;
 			internal readonly MethodInfo _method;
 			internal readonly object _targetRef;
-			internal readonly object[] _parameters;
 		    internal int Priority { get; set; }
 
             internal IVSWeakAction(Delegate action, int priority)
@@ -175,14 +173,8 @@ namespace JALLATIX.EIVS.CoreService
                 if (action != null)
                 {
                     _delegateType = action.GetType();
-                    var target = action.Target;
-                    var method = action.Method;
-
-                    if (target == null)
-                        _targetRef = null;
-                    else
-                        _targetRef = target;
-                    _method = method;
+                    _targetRef = action.Target;
+                    _method = action.Method;
                     Priority = priority;
                 }
             }
@@ -201,10 +193,7 @@ namespace JALLATIX.EIVS.CoreService
 				{
 					try
 					{
-					    var target = _targetRef;
-                        if (target != null)
-                            return Delegate.CreateDelegate(_delegateType, target, _method);
-					    LogService.Debug("Messager Weakreference:" + _delegateType.Name + _method.Name);
+                        return Delegate.CreateDelegate(_delegateType, _targetRef, _method);
                     }
 					catch (Exception ex)
 					{
