@@ -254,8 +254,7 @@ namespace JALLATIX.EIVS.CoreService
 
         public static void SetLogLevel(string level)
         {
-            var lm = ServiceManager.Instance.GetService<log4netLoggingServiceManager>();
-	        lm.SetLogLevel(level);
+            ServiceManager.Instance.GetService<log4netLoggingServiceManager>().SetLogLevel(level);
 			// Only "ALL", in any case, turns the Debug* methods on. "DEBUG" sets the log4net
 			// threshold but leaves IsDebugEnabled false.
 			if(level.ToUpper() =="ALL")
@@ -401,7 +400,7 @@ namespace JALLATIX.EIVS.CoreService
             }
         }
 
-        public static void DebugThreadStack(Thread thread, bool p)
+        public static void DebugThreadStack(Thread thread, bool needFileInfo)
         {
             if (IsDebugEnabled)
             {
@@ -412,7 +411,7 @@ namespace JALLATIX.EIVS.CoreService
                     // called on both paths so the thread is not left suspended, but only on a
                     // thread that was suspended: one that is not running cannot be resumed.
                     thread.Suspend();
-                    var trace = new StackTrace(thread, p);
+                    var trace = new StackTrace(thread, needFileInfo);
                     var frames = trace.GetFrames();
                     var sb = new StringBuilder();
                     if (frames != null)

@@ -272,7 +272,7 @@ namespace JALLATIX.EIVS.CoreService.Services
             {
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
                 timer.Interval = 1500;
-                timer.Tick += (param0, param1) =>
+                timer.Tick += (sender, e) =>
                 {
                     // Stopping and disposing first makes each timer refill only once.
                     timer.Stop();
