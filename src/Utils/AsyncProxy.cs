@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using JALLATIX.EIVS.CoreService.Utils;
 
 namespace JALLATIX.EIVS.CoreService.Utils
 {
@@ -85,14 +84,14 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// The default timeout is 5 s. Repeated ids each get their own entry.
         /// </summary>
         public static void WaitFor(string id , Func<object, bool> doFunc
-            , Action timoutAction = null
+            , Action timeoutAction = null
             , TimeSpan? timeoutSpan = null)
         {
             AsyncProxyInfo info = new AsyncProxyInfo()
                                       {
                                           Id = id,
                                           DoFunc = doFunc,
-                                          TimeoutAction = timoutAction,
+                                          TimeoutAction = timeoutAction,
                                           ExpireTime = DateTime.Now.Add(timeoutSpan ?? DefaultTimeout)
                                       };
 

@@ -17,7 +17,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         private static extern bool GetSystemTimes(out FileTime lpIdleTime, out FileTime lpKernelTime,
             out FileTime lpUserTime);
 
-        private static long CompareFileTime(FileTime time1, FileTime time2)
+        private static long FileTimeDifference(FileTime time1, FileTime time2)
         {
             // FILETIME counts 100-nanosecond intervals split into two 32-bit halves. Joining them
             // gives one 64-bit count.
@@ -65,9 +65,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 FileTime idleTime, kernelTime, userTime;
                 GetSystemTimes(out idleTime, out kernelTime, out userTime);
 
-                long idl = CompareFileTime(_preidleTime, idleTime);
-                long krl = CompareFileTime(_prekernelTime, kernelTime);
-                long usl = CompareFileTime(_preuserTime, userTime);
+                long idle = FileTimeDifference(_preidleTime, idleTime);
+                long kernel = FileTimeDifference(_prekernelTime, kernelTime);
+                long user = FileTimeDifference(_preuserTime, userTime);
 
                 _preidleTime = idleTime;
                 _prekernelTime = kernelTime;
@@ -75,22 +75,22 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
                 // A zero interval would divide by zero. The loop reads again with the new
                 // baseline.
-                if ((krl + usl) == 0)
+                if ((kernel + user) == 0)
                 {
                     continue;
                 }
 
                 // Kernel time includes idle time, so busy time is kernel plus user minus idle.
                 // Kernel 600, user 400 and idle 250 give (1000-250)*100/1000 = 75.
-                var sl = (krl + usl - idl)*100/(krl + usl);
+                var usage = (kernel + user - idle)*100/(kernel + user);
                 // Readings outside 0–100 are dropped and the loop samples again.
-                if (sl > 100 || sl < 0)
+                if (usage > 100 || usage < 0)
                 {
                     continue;
                 }
                 else
                 {
-                    return (int)sl;
+                    return (int)usage;
                 }
             }
         }

@@ -30,10 +30,10 @@ namespace JALLATIX.EIVS.CoreService.Utils
                     ignoreCPU = false;
                     if (System.Configuration.ConfigurationSettings.AppSettings["IgnoreCPU"] != null)
                     {
-                        bool i;
-                        if (bool.TryParse(System.Configuration.ConfigurationSettings.AppSettings["IgnoreCPU"], out i))
+                        bool value;
+                        if (bool.TryParse(System.Configuration.ConfigurationSettings.AppSettings["IgnoreCPU"], out value))
                         {
-                            ignoreCPU = i;
+                            ignoreCPU = value;
                         }
 
                     }
@@ -60,7 +60,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 {
                     if (!IgnoreCPU)
                     {
-                        return (decimal)CPU.GetCpuPercent();
+                        return CPU.GetCpuPercent();
                     }
                 }
                 return 0m;
@@ -299,9 +299,8 @@ namespace JALLATIX.EIVS.CoreService.Utils
             Stack<T> stack = new Stack<T>();
             int operCount = 0;
 
-            foreach (var t in collection)
+            foreach (var item in collection)
             {
-                var item = t;
                 if (action(item))
                 {
                     if (canGetChildFunc == null || canGetChildFunc(item))
@@ -346,15 +345,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
              Func<T, bool> filterFunc)
         {
             Stack<T> stack = new Stack<T>();
-            T tempT;
             foreach (var t in collection)
             {
-                tempT = t;
-                if (filterFunc == null || filterFunc(tempT))
+                if (filterFunc == null || filterFunc(t))
                 {
-                    yield return tempT;
+                    yield return t;
                 }
-                stack.Push(tempT);
+                stack.Push(t);
             }
 
             while (stack.Count > 0)
@@ -389,18 +386,15 @@ namespace JALLATIX.EIVS.CoreService.Utils
              Func<TChild, bool> filterFunc) where T : class where TChild : class
         {
             Stack<T> stack = new Stack<T>();
-            T tempT;
             TChild t;
             foreach (var obj in collection)
             {
-                tempT = obj;
-
-                t = tempT as TChild;
+                t = obj as TChild;
                 if (t != null && (filterFunc == null || filterFunc(t)))
                 {
                     yield return t;
                 }
-                stack.Push(tempT);
+                stack.Push(obj);
             }
 
             while (stack.Count > 0)
