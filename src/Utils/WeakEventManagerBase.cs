@@ -17,8 +17,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
             // Each call wraps the handler in a new listener, so adding the same handler twice
             // subscribes it twice.
             var listener = new WeakEventListener<TEventArgs>(handler);
-            TManager manager = CurrentManager;
-            manager.ProtectedAddListener(source, listener);
+            CurrentManager.ProtectedAddListener(source, listener);
         }
 
         protected abstract void StartListening(TEventSource source);
@@ -59,20 +58,19 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
     public class WeakEventListener<TEventArgs> : IWeakEventListener where TEventArgs : EventArgs
     {
-        private EventHandler<TEventArgs> realHander;
+        private EventHandler<TEventArgs> realHandler;
 
         public WeakEventListener(EventHandler<TEventArgs> handler)
         {
             if (handler == null) throw new ArgumentNullException("handler");
-            realHander = handler;
+            realHandler = handler;
         }
 
         bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
         {
             // The cast throws InvalidCastException if the manager delivers arguments of another
             // type.
-            TEventArgs ex = (TEventArgs)e;
-            realHander(sender, ex);
+            realHandler(sender, (TEventArgs)e);
             // Returning true tells WeakEventManager the event was handled by this listener.
             return true;
         }

@@ -43,12 +43,12 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 if (m.Length != 2) continue;
 
                 // Braces and spaces are trimmed, so "{ id : /Msg/Id }" gives "id" and "/Msg/Id".
-                var p = m[0].Trim(TrimArray);
-                var n = m[1].Trim(TrimArray);
+                var paramName = m[0].Trim(TrimArray);
+                var nodePath = m[1].Trim(TrimArray);
                 // A pair whose name or path is empty after trimming is ignored.
-                if (!string.IsNullOrEmpty(p) && !string.IsNullOrEmpty(n))
+                if (!string.IsNullOrEmpty(paramName) && !string.IsNullOrEmpty(nodePath))
                 {
-                    ParamInfos.Add(new XmlNodeParamInfo{ParamName = p,NodePath = n});
+                    ParamInfos.Add(new XmlNodeParamInfo{ParamName = paramName,NodePath = nodePath});
                 }
             }
         }

@@ -84,14 +84,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
             /// Matches each method parameter to a ParamInfo by name, ignoring case, and reads its
             /// value from that entry's node path.
             /// </summary>
-            private static object[] GetParameters(XmlElement document, XmlMsgHandlerAttribute attribute, IEnumerable<ParameterInfo> parameters)
+            private static object[] GetParameters(XmlElement element, XmlMsgHandlerAttribute attribute, IEnumerable<ParameterInfo> parameters)
             {
                 var paramList = new List<object>();
                 foreach (var parameter in parameters)
                 {
-                    var parameter1 = parameter;
                     var pathInfo = attribute.ParamInfos.Find(
-                        p => string.Equals(p.ParamName, parameter1.Name, StringComparison.OrdinalIgnoreCase)
+                        p => string.Equals(p.ParamName, parameter.Name, StringComparison.OrdinalIgnoreCase)
                     );
                     if (pathInfo == null)
                     {
@@ -108,7 +107,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                     }
                     else
                     {
-                        var node = document.SelectSingleNode(pathInfo.NodePath);
+                        var node = element.SelectSingleNode(pathInfo.NodePath);
                         // A missing node yields null, which makes the invoke fail for a
                         // non-nullable value-type parameter.
                         paramList.Add(node != null ? Convert(parameter.ParameterType, node) : null);
@@ -158,7 +157,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                     // argument is the element.
                     var objType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                     var listType = typeof(List<>).MakeGenericType(objType);
-                    var str = (IList) Activator.CreateInstance(listType);
+                    var list = (IList) Activator.CreateInstance(listType);
                     // Every child node is deserialized as one element; a child that fails to
                     // deserialize is left out instead of failing the whole list.
                     foreach (XmlNode childNode in node.ChildNodes)
@@ -168,7 +167,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                             var xmlSerializer = new XmlSerializer(objType);
                             try
                             {
-                                str.Add(xmlSerializer.Deserialize(reader));
+                                list.Add(xmlSerializer.Deserialize(reader));
                             }
                             catch (Exception ex)
                             {
@@ -178,7 +177,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
                     }
                     // A List<T>, or its array for an array parameter, so any other parameter type
                     // must accept a List<T>.
-                    return type.IsArray ? listType.GetMethod("ToArray").Invoke(str, null) : str;
+                    return type.IsArray ? listType.GetMethod("ToArray").Invoke(list, null) : list;
                 }
                 else
                 {
@@ -234,7 +233,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
         private void ClearObjectNotUsed()
         {
-            _xmlMsgHandlerMethodDescriptors.RemoveAll(P => P.Instance.Target == null);
+            _xmlMsgHandlerMethodDescriptors.RemoveAll(p => p.Instance.Target == null);
         }
 
         public void ClearHandler()
