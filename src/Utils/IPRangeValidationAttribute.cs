@@ -36,9 +36,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         public string GetDesc()
         {
             // The resource text takes IPFrom as {0} and IPTo as {1}.
-            var desc = string.Format(RangeDesc.FindResource(), IPFrom, IPTo);
-
-            return desc;
+            return string.Format(RangeDesc.FindResource(), IPFrom, IPTo);
         }
 
       

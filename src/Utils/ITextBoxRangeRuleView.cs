@@ -10,9 +10,9 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// 式是否正确,使用setTextBoxRule函数验证
         /// 用户输入是否正确；
         /// </summary>
-        /// <param name="minVale">合法范围的最小值</param>
+        /// <param name="minValue">合法范围的最小值</param>
         /// <param name="maxValue">合法范围的最大值</param>
-        void SetTextBoxRangeRule(int minVale, int maxValue);
+        void SetTextBoxRangeRule(int minValue, int maxValue);
     }
 
 }

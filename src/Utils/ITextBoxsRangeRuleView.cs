@@ -1,7 +1,7 @@
 namespace JALLATIX.EIVS.CoreService.Utils
 {
     /// <summary>
-    /// Checks that targetValue is a number within minVale and maxValue.
+    /// Checks that targetValue is a number within minValue and maxValue.
     /// </summary>
     public interface ITextBoxsRangeRuleView
     {
@@ -11,8 +11,8 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// 用户输入是否正确；
         /// </summary>
         /// <param name="targetValue">需要范围验证的文本</param>
-        /// <param name="minVale">合法范围的最小值</param>
+        /// <param name="minValue">合法范围的最小值</param>
         /// <param name="maxValue">合法范围的最大值</param>
-        void SetTextBoxRangeRule(string targetValue, double minVale, double maxValue);
+        void SetTextBoxRangeRule(string targetValue, double minValue, double maxValue);
     }
 }

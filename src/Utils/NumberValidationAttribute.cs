@@ -20,9 +20,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
 
         public string GetDesc()
         {
-            var desc = RangeDesc.FindResource();
-
-            return desc;
+            return RangeDesc.FindResource();
         }
 
 

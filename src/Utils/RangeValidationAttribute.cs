@@ -69,8 +69,6 @@ namespace JALLATIX.EIVS.CoreService.Utils
            return desc;
         }
 
-        private string exceptValue="";
-
         public void Validate(object pValue, out bool pIsValid, out string pErrorMessage)
         {
             pErrorMessage = RangeDesc;

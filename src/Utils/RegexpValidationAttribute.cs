@@ -1,11 +1,7 @@
 using System.Text;
 using System.ComponentModel;
-using System.Security.Cryptography;
-using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 using System;
 using System.Text.RegularExpressions;
-using System.Windows;
 using JALLATIX.EIVS.CoreService.Extensions;
 
 namespace JALLATIX.EIVS.CoreService.Utils
@@ -130,13 +126,13 @@ namespace JALLATIX.EIVS.CoreService.Utils
                 // Null is validated exactly like an empty string.
                 pValue = string.Empty;
             }
-            var ipValue = pValue.ToString();
+            var valueText = pValue.ToString();
             pIsValid = true;
             pErrorMessage = "";
             if ( null != regexp)
             {
                 // 当正则对象已经被赋值时才需要校验
-                var match = regexp.Match(ipValue);
+                var match = regexp.Match(valueText);
                 pIsValid = match.Success;
             }
 
@@ -147,29 +143,29 @@ namespace JALLATIX.EIVS.CoreService.Utils
             else
             {
                 // 长度校验
-                int length = ipValue.Length;
+                int length = valueText.Length;
 
                 if(StatisticChineseChar == true)
                 {
                     // 如果需要统计长度，则采用字符的长度
-                    int cCharc = getChineseCharacterCount(ipValue);
+                    int chineseCount = GetChineseCharacterCount(valueText);
                     // 字符数+汉字数（这样比较主要是顾及数据库的存储）
-                    length = cCharc + length;
+                    length = chineseCount + length;
                 }
 
                 pIsValid = pIsValid && (maxLength > 0 && length >= minLength) && (length <= maxLength);
             }
             // An empty value fails when not nullable, even if the pattern matches. The byte limit
             // applies only otherwise. For example, "中" takes 3 UTF-8 bytes.
-            if (!CanBeNull && ipValue.Length == 0)
+            if (!CanBeNull && valueText.Length == 0)
             {
                 pIsValid = false;
             }
             else if (ByteCount > 0)
             {
                 // 进行字节数验证
-                byte[] inputBt = Encoding.UTF8.GetBytes(ipValue);
-                if (inputBt.Length > ByteCount)
+                byte[] inputBytes = Encoding.UTF8.GetBytes(valueText);
+                if (inputBytes.Length > ByteCount)
                 {
                     pIsValid = false;
                 }
@@ -182,7 +178,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
         /// </summary>
         /// <param name="pStr"></param>
         /// <returns></returns>
-        private int getChineseCharacterCount(string pStr)
+        private int GetChineseCharacterCount(string pStr)
         {
             int count = 0;
             if (!string.IsNullOrEmpty(pStr))
