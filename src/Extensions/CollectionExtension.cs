@@ -103,11 +103,11 @@ namespace JALLATIX.EIVS.CoreService.Extensions
         {
             int lo = index;
             int hi = index + length - 1;
-            var fieldSortApply = compareField(addItem);
+            var addItemKey = compareField(addItem);
             while (lo <= hi)
             {
                 int i = lo + ((hi - lo) >> 1);
-                int order = string.Compare(compareField(collection[i]), fieldSortApply, StringComparison.CurrentCulture);
+                int order = string.Compare(compareField(collection[i]), addItemKey, StringComparison.CurrentCulture);
 
                 //equals
                 if (order == 0) { return ~i; }
@@ -214,7 +214,6 @@ namespace JALLATIX.EIVS.CoreService.Extensions
             int lo = index;
             int hi = index + length - 1;
             result = -1;
-            var count = 0;
             while (lo <= hi)
             {
                 int i = lo + ((hi - lo) >> 1);
@@ -223,7 +222,6 @@ namespace JALLATIX.EIVS.CoreService.Extensions
                 //equals
                 if (result == 0)
                 {
-                    result = 0;
                     return ~i;
                 }
 
@@ -235,9 +233,6 @@ namespace JALLATIX.EIVS.CoreService.Extensions
                 {
                     if (result > 0) lo = i + 1; else hi = i - 1;
                 }
-
-
-                count++;
             }
 
 
@@ -252,24 +247,24 @@ namespace JALLATIX.EIVS.CoreService.Extensions
         /// </summary>
         public static Dictionary<TKey, TValue> ToDictionaryDup<T, TKey, TValue>(this IEnumerable<T> collection, Func<T, TKey> keySelector, Func<T, TValue> valueSelector)
         {
-            Dictionary<TKey, TValue> list = new Dictionary<TKey, TValue>();
+            Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>();
             TKey key;
             TValue value;
             foreach (T t in collection)
             {
                 key = keySelector(t);
                 value = valueSelector(t);
-                if (list.ContainsKey(key))
+                if (dictionary.ContainsKey(key))
                 {
                     LogService.Error(string.Format("Has dup key,{0},{1}", key, value));
                 }
                 else
                 {
-                    list.Add(key, value);
+                    dictionary.Add(key, value);
                 }
             }
 
-            return list;
+            return dictionary;
         }
 
         public static Dictionary<TKey, TValue> ToDictionaryDup<TKey, TValue>(this IEnumerable<TValue> collection, Func<TValue, TKey> keySelector)
@@ -286,7 +281,7 @@ namespace JALLATIX.EIVS.CoreService.Extensions
         public static Dictionary<TKey, TValue> ToDictionaryDuplicate<T, TKey, TValue>(this IEnumerable<T> collection, Func<T, TKey> keySelector, Func<T, TValue> valueSelector)
           where TValue : class, IDuplicate<TValue>
         {
-            Dictionary<TKey, TValue> list = new Dictionary<TKey, TValue>();
+            Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>();
             TKey key;
             TValue valueArg;
             TValue value;
@@ -294,18 +289,18 @@ namespace JALLATIX.EIVS.CoreService.Extensions
             {
                 key = keySelector(t);
                 valueArg = valueSelector(t);
-                if (list.ContainsKey(key))
+                if (dictionary.ContainsKey(key))
                 {
-                    value = list[key];
+                    value = dictionary[key];
                     value.Add(valueArg);
                 }
                 else
                 {
-                    list.Add(key, valueArg);
+                    dictionary.Add(key, valueArg);
                 }
             }
 
-            return list;
+            return dictionary;
         }
 
         public static Dictionary<TKey, TValue> ToDictionaryDuplicate<TKey, TValue>(this IEnumerable<TValue> collection, Func<TValue, TKey> keySelector)
@@ -319,15 +314,15 @@ namespace JALLATIX.EIVS.CoreService.Extensions
         /// </summary>
         public static Dictionary<TKey, TValue> DistinctDictionaryLast<TValue, TKey, T>(this IEnumerable<T> source, Func<T, TKey> keySelector, Func<T, TValue> valueSelector)
         {
-            Dictionary<TKey, TValue> set = new Dictionary<TKey, TValue>();
+            Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>();
             TKey key;
             foreach (T element in source)
             {
                 key = keySelector(element);
-                set[key] = valueSelector(element);
+                dictionary[key] = valueSelector(element);
             }
 
-            return set;
+            return dictionary;
         }
 
         public static void AddDuplicateKey<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue value)

@@ -25,12 +25,12 @@ namespace JALLATIX.EIVS.CoreService.Extensions
 
         public static DateTime LocalTimeToUtcTime(this string key)
         {
-            DateTime LocalTime;
+            DateTime localTime;
             // Parses in the current culture. A result of unspecified kind is treated as local by
             // ToUniversalTime.
-            if (DateTime.TryParse(key, out LocalTime))
+            if (DateTime.TryParse(key, out localTime))
             {
-                return LocalTime.ToUniversalTime();
+                return localTime.ToUniversalTime();
             }
             throw new Exception("datetime format error in LocalTimeToUTC");
         }
