@@ -106,9 +106,9 @@ namespace JALLATIX.EIVS.CoreService.Services
             // Re-merges each loaded add-in in the new language. Passing true keeps LoadedAddIns
             // from growing. Older dictionaries stay, but WPF gives later merged dictionaries
             // precedence.
-            foreach (var addInNames in LoadedAddIns)
+            foreach (var addInName in LoadedAddIns)
             {
-                MergeLanguageByAddInNames(addInNames, true);
+                MergeLanguageByAddInNames(addInName, true);
             }
         }
 
@@ -119,7 +119,7 @@ namespace JALLATIX.EIVS.CoreService.Services
             var fileCollection = directoryInfo.GetFileSystemInfos();
 
             // Takes only files whose names end in XAML in any case; subdirectories are skipped.
-            foreach (var file in from dir in fileCollection.OfType<FileInfo>() select dir into file where file.Name.ToUpper().EndsWith("XAML") select file)
+            foreach (var file in fileCollection.OfType<FileInfo>().Where(info => info.Name.ToUpper().EndsWith("XAML")))
             {
                 Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri(file.DirectoryName + "\\" + file.Name, UriKind.RelativeOrAbsolute) });
             }

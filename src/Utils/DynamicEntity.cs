@@ -47,8 +47,7 @@ namespace JALLATIX.EIVS.CoreService.Utils
             {
                 // An unknown name or a throwing getter falls back to the base class, which returns
                 // false. The dynamic call site then throws RuntimeBinderException.
-                var name = binder.Name;
-                result = GetFuncs[name].Invoke(Key);
+                result = GetFuncs[binder.Name].Invoke(Key);
                 return true;
             }
             catch (Exception)
